@@ -41,6 +41,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
             // which is used to set/get data.
             _simulationUiMgr = wb.Session.
                 get_GenericDataMap(@"SimulationUIHandler") as ISimulationUIMgr;
+            _simulationUiMgr.PropertyBrowserHandler.ScopeBrowser = new SimulationScopeBrowser();
 
             IApplet a = wb.AppletList.get_WBApplet(@"DSApplet");
             _ds = a.Applet.App as IDSAppObject;
