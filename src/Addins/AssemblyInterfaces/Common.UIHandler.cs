@@ -43,8 +43,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
                 get_GenericDataMap(@"SimulationUIHandler") as ISimulationUIMgr;
             _simulationUiMgr.PropertyBrowserHandler.ScopeBrowser = new SimulationScopeBrowser();
 
-            IApplet a = wb.AppletList.get_WBApplet(@"DSApplet");
-            _ds = a.Applet.App as IDSAppObject;
+            _ds = wb.AppletList.get_WBApplet(@"DSApplet").Applet.App as IDSAppObject;
 
             _wb = wb;
 
@@ -136,7 +135,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
                 return;
             }
 
-            IList<Melmedex.Mechanical.DataModel.Interfaces.IDataModelObject> activeObjects =
+            IList<IDataModelObject> activeObjects =
                 MechanicalDataModel.Instance.Tree.ActiveObjects;
             DataModelObjectCategory cat = activeObjects[0].DataModelObjectCategory;
             if (cat == DataModelObjectCategory.Undefined)
@@ -180,17 +179,16 @@ namespace Melmedex.Simulation.UIHandlersManaged
             }
 
             string cmd = "";
-            string objs = "DataModel.GetObjectById({0})";
-            string memberlist = SelectedItemsToString(objs);
+            string memberlist = SelectedItemsToString("DataModel.GetObjectById({0})");
             string tmp_command = @"DataModel.GetObjectById({0}).{1} = {2}";
-            foreach (Melmedex.Mechanical.DataModel.Interfaces.IDataModelObject obj in activeObjects)
+            foreach (IDataModelObject obj in activeObjects)
             {
                 DataModelObject ddsobject = obj as DataModelObject;
                 if (ddsobject.DataModelObjectCategory != cat)
                     continue;
 
                 string rcmd = string.Format(tmp_command, ddsobject.ObjectId, propName, memberlist);
-                cmd += cmd == @"" ? rcmd : System.Environment.NewLine + rcmd;
+                cmd += cmd == @"" ? rcmd : Environment.NewLine + rcmd;
             }
 
             // Only log API for command window if we get the function name
@@ -199,7 +197,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
                 // Assign to the PropertyName on the current selections in Mechanical
                 Command command = new Command();
                 command.Type = CommandRegionType.Python;
-                command.Content = cmd.ToString();
+                command.Content = cmd;
                 Commands.Add(command, true);
             }
             else
