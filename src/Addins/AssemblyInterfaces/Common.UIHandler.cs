@@ -180,15 +180,15 @@ namespace Melmedex.Simulation.UIHandlersManaged
 
             string cmd = "";
             string memberlist = SelectedItemsToString("DataModel.GetObjectById({0})");
-            string tmp_command = @"DataModel.GetObjectById({0}).{1} = {2}";
+            string commandFormat = @"DataModel.GetObjectById({0}).{1} = {2}";
             foreach (IDataModelObject obj in activeObjects)
             {
-                DataModelObject ddsobject = obj as DataModelObject;
-                if (ddsobject.DataModelObjectCategory != cat)
+                DataModelObject dataModelObject = obj as DataModelObject;
+                if (dataModelObject.DataModelObjectCategory != cat)
                     continue;
 
-                string rcmd = string.Format(tmp_command, ddsobject.ObjectId, propName, memberlist);
-                cmd += cmd == @"" ? rcmd : Environment.NewLine + rcmd;
+                string objectCommand = string.Format(commandFormat, dataModelObject.ObjectId, propName, memberlist);
+                cmd += cmd == @"" ? objectCommand : Environment.NewLine + objectCommand;
             }
 
             // Only log API for command window if we get the function name
@@ -224,9 +224,9 @@ namespace Melmedex.Simulation.UIHandlersManaged
             {
                 // Get the underlying DS Object
                 IDSHierarchyObject obj = node.Tag as IDSHierarchyObject;
-                uint objtmp = 0;
-                obj.getId(ref objtmp);
-                ids.Add((int)objtmp);
+                uint objectId = 0;
+                obj.getId(ref objectId);
+                ids.Add((int)objectId);
 
                 node = node.NextSelected;
             }
