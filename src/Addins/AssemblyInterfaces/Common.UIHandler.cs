@@ -51,7 +51,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
         }
         #endregion
 
-        #region ISimulationListViewHandler structs
+        #region ISimulationListViewHandler properties
         IWBListView ISimulationListViewHandler.ListView
         {
             get
@@ -81,7 +81,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
         #region Button clicks
 
         /// <summary>
-        /// Even handler for when a button is a click on the property view ListView.
+        /// Event handler for when a button is clicked on the property view ListView.
         /// </summary>
         /// <param name="sender">The sender object from the event. We don't use this one but
         /// this is part of the EventHandler signature.</param>
@@ -209,7 +209,7 @@ namespace Melmedex.Simulation.UIHandlersManaged
         }
 
         /// <summary>
-        /// Given a format string, this returns an string of the IDs from the pick list.
+        /// Given a format string, this returns a string of the IDs from the pick list.
         /// </summary>
         /// <param name="format">String containing the python description of each object. For example:
         /// DataModel.GetObjectById({0}) - gets the object for each Id
